@@ -1,0 +1,4 @@
+public interface CanHit
+{
+    bool Hit(Hit h);
+}
