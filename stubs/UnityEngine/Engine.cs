@@ -71,7 +71,7 @@ namespace UnityEngine
             objects.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear();
             load = null;
             frame = 0;
-            Time.t = Time.rt = Time.lvl = 0;
+            Time.t = Time.lvl = 0;  // realtimeSinceStartup goes on, as it does in a process
             Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
             Random.InitState(0);
@@ -359,7 +359,7 @@ namespace UnityEngine
             Engine.templating = true;
             try
             {
-                if (typeof(T).IsAssignableFrom(typeof(GameObject)) && prefabs.TryGetValue(path, out var build)) o = build();
+                if (typeof(T) == typeof(GameObject)) o = prefabs.TryGetValue(path, out var build) ? build() : null;
                 else { o = (Object)Activator.CreateInstance(typeof(T), true); o.name = path; }
             }
             finally { Engine.templating = was; }
