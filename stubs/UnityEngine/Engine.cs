@@ -32,8 +32,7 @@ namespace UnityEngine
             Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             Time.t += Time.deltaTime;
             Time.rt += 1 / 60.0;
-            for (List<MonoBehaviour> s; (s = Live(b => !b.started)).Count > 0;)
-                foreach (var b in s) if (b.on && !b.started) { b.started = true; Send(b, "Start"); }
+            foreach (var b in Live(b => !b.started)) if (b.on && !b.started) { b.started = true; Send(b, "Start"); }
             if (Time.deltaTime > 0)
             {
                 Each("FixedUpdate");
