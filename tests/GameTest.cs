@@ -68,18 +68,42 @@ public abstract class GameTest : IDisposable
     }
 
     // A match as the stage select starts one: the names in FFF.charNames, FFF.FIGHT, LoadingScreen.LoadScene.
-    protected Fighter[] StartMatch(params string[] characters)
+    protected static void BeginMatch(params string[] characters)
     {
         SceneManager.LoadScene("Title");
-        Engine.Frame();
+        Engine.Frames(2);
         Plug(characters.Length);
         var names = new string[5];
         characters.CopyTo(names, 1);
         FFF.charNames = names;
         FFF.FIGHT = true;
         LoadingScreen.LoadScene("Main");
+    }
+
+    // The match past "Fight", with its fighters.
+    protected static Fighter[] StartMatch(params string[] characters)
+    {
+        BeginMatch(characters);
         Run(3);
         return Enumerable.Range(1, characters.Length).Select(Player).ToArray();
+    }
+
+    // Presses a player's button for a frame; true if that started a new move.
+    protected static bool Starts(Fighter f, string button)
+    {
+        var before = f.GetCurrentAbility();
+        Input.Press(button + "_" + f.player);
+        Engine.Frame();
+        var now = f.GetCurrentAbility();
+        Input.Release(button + "_" + f.player);
+        Engine.Frame();
+        return now != null && now != before;
+    }
+
+    // Runs frames until done, at most that long.
+    protected static void Until(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Frame();
     }
 
     protected static Fighter Player(int p)
