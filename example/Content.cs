@@ -159,8 +159,8 @@ public static partial class Content
         Add<TagEnter>(tagGo, e => { e.playerNum = p; e.holder = holder; e.tag = tag; e.letters = letters; e.backSpace = back; });
     }
 
-    // Layout: a floor 24 wide with its top at y=-2, a ledge just off each end, the kill box 48x36 around it
-    // (13 units above the floor, 21 below); fighters respawn over (0, 0).
+    // Layout: a floor 24 wide with its top at y=-2, a ledge just off each end, the kill box 48x60 around it
+    // (39 units above the floor, above Lettuce's up-recovery from a ledge, and 21 below); fighters respawn over (0, 0).
     static void Stage()
     {
         Add<FFF>(Go("FFF"));
@@ -169,8 +169,8 @@ public static partial class Content
         var cam = Cam(pivot, 0, 0, -250);
         cam.orthographicSize = 7;
         Add<MainCameraPivot>(pivot, m => m.cam = cam);
-        var life = Go("LifeBox", null, 0, -5);
-        Box(life, 48, 36, true);
+        var life = Go("LifeBox", null, 0, 7);
+        Box(life, 48, 60, true);
         Add<LifeBox>(life);
         var floor = Go("Stage", null, 0, -3);
         Box(floor, 24, 2);

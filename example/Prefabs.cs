@@ -65,8 +65,8 @@ public static partial class Content
         Prefab("Attacks/SlashSpin", () => Attack("SlashSpin", 1.4f, 0.15f, 3, 4).gameObject);
         Prefab("Attacks/CrabSlash", () => Attack("CrabSlash", 1.6f, 0.15f, 8, 3).gameObject);
         Prefab("Attacks/Stinger", () => Attack("Stinger", 1.2f, 0.2f, 6, 8).gameObject);
-        Prefab("Attacks/SunBlast", () => Attack("SunBlast", 2.5f, 0.2f, 8, 6).gameObject);
-        Prefab("Attacks/Sunshine", () => Attack("Sunshine", 1, 1, 5, 4, false, false, false).gameObject);  // Sun destroys it
+        Prefab("Attacks/SunBlast", () => Radial(Attack("SunBlast", 2.5f, 0.2f, 8, 6)).gameObject);
+        Prefab("Attacks/Sunshine", () => Radial(Attack("Sunshine", 1, 1, 5, 4, false, false, false)).gameObject);  // Sun destroys it
         Prefab("Attacks/Fireball", () => Attack("Fireball", 0.8f, 4, 6, 5, true, true).gameObject);
         Prefab("Attacks/OmenPulse", () => Attack("OmenPulse", 3, 0.2f, 6, 10).gameObject);
         Prefab("Attacks/BufferBullet", () => Attack("BufferBullet", 0.5f, 4, 5, 4, true, true).gameObject);
@@ -85,24 +85,24 @@ public static partial class Content
             Add<OmenLaser>(g, l => l.effect = ps);
             return g;
         });
-        Prefab("Attacks/Squeaker", () => Thrown(Attack("Squeaker", 0.8f, 3, 4, 4, true), 0.3f));
+        Prefab("Attacks/Squeaker", () => Thrown(Radial(Attack("Squeaker", 0.8f, 3, 4, 4, true)), 0.3f));
         Prefab("Hitboxes/Missile", () =>
         {
-            var h = Attack("Missile", 0.6f, 2, 4, 6, true, true);
+            var h = Radial(Attack("Missile", 0.6f, 2, 4, 6, true, true));
             Add<Missile>(h.gameObject);
             return h.gameObject;
         });
         Prefab("Hitboxes/Bomb", () =>
         {
-            var h = Attack("Bomb", 0.8f, 5, 4, 3, true);
+            var h = Radial(Attack("Bomb", 0.8f, 5, 4, 3, true));
             Add<AnimSet>(h.gameObject, a => a.sets = new[] { Anim("Attacks/Bomb/", "idle"), Anim("Attacks/Bomb/", "flash") });
             h.GetComponent<AnimSet>().startAnim = "idle";
             Add<CherryBomb>(h.gameObject);
             return Thrown(h, 0.3f);
         });
-        Prefab("Hitboxes/Bullet", () => Attack("Bullet", 0.4f, 1, 2, 2, true, true).gameObject);
-        Prefab("Hitboxes/CrashExplosion", () => Attack("CrashExplosion", 3, 0.2f, 10, 10).gameObject);
-        Prefab("Hitboxes/Goblin Bomb Explosion", () => Attack("Goblin Bomb Explosion", 3.5f, 0.2f, 12, 10).gameObject);
+        Prefab("Hitboxes/Bullet", () => Radial(Attack("Bullet", 0.4f, 1, 2, 2, true, true)).gameObject);
+        Prefab("Hitboxes/CrashExplosion", () => Radial(Attack("CrashExplosion", 3, 0.2f, 10, 10)).gameObject);
+        Prefab("Hitboxes/Goblin Bomb Explosion", () => Radial(Attack("Goblin Bomb Explosion", 3.5f, 0.2f, 12, 10)).gameObject);
         Prefab("Hitboxes/Omen Laser Explosion", () => Attack("Omen Laser Explosion", 1.5f, 0.15f, 8, 6).gameObject);
 
         foreach (var e in new[] { "Land", "Grab", "SmallHit", "MediumHit", "Dig", "DigBurst" })
@@ -139,10 +139,17 @@ public static partial class Content
         }
         Prefab("Effects/CrabBubble", () =>
         {
-            var h = Attack("CrabBubble", 0.6f, 7, 2, 2, false, false, false);  // the Hit stays while the bubble is pooled
+            var h = Radial(Attack("CrabBubble", 0.6f, 7, 2, 2, false, false, false));  // the Hit stays while the bubble is pooled
             Add<CrabBubble>(h.gameObject, b => { b.bubbles = Sprites("Effects/bubble", 3); b.pops = Sprites("Effects/pop", 3); });
             return h.gameObject;
         });
+    }
+
+    // a hit whose script sets no direction pushes away from its centre, as Omen's pulse does
+    static Hit Radial(Hit h)
+    {
+        h.radialPortion = 1;
+        return h;
     }
 
     static GameObject Flash(GameObject g)

@@ -148,12 +148,42 @@ public class MatchTests : GameTest
             else Assert.True(Starts(a, "X"), c);
             Until(() => f[1].damage > 0, 1);
             Assert.True(f[1].damage > 0, c);
-            Assert.True(f[1].Rig().velocity.magnitude > 1, c);
+            Assert.True(f[1].Rig().velocity.x < -1, c);  // away from the attacker, blasts from their centre
             var m = a.GetComponent<MoveSet>();
             foreach (var b in new[] { "X", "B", "Y" })
             {
                 Until(() => a.GetCurrentAbility() == null && a.Grounded() && m.Xt <= 0 && m.Bt <= 0 && m.Yt <= 0, 4);
+                Input.SetAxis("L_YAxis_1", b == "Y" ? 1 : 0);  // Y with the stick up: the up-recovery
                 Assert.True(Starts(a, b), c + " " + b);
+            }
+            Until(() => a.GetCurrentAbility() == null && a.Grounded(), 4);
+            Input.SetAxis("L_YAxis_1", 0);
+            Assert.Equal(4, FFF.lives[1]);
+            if (c == "sun")
+            {
+                // Y held to full charge with the stick up ends in the air, helpless, the beam gone
+                Until(() => a.GetCurrentAbility() == null && m.Yt <= 0, 2);
+                Input.SetAxis("L_YAxis_1", 1);
+                Input.Press("Y_1");
+                Run(1.6f);
+                Input.Release("Y_1");
+                Until(() => a.GetCurrentAbility() == null, 2);
+                Assert.True(a.Helpless());
+                Assert.DoesNotContain(Engine.AllObjects(), g => g.name.StartsWith("Sunshine"));
+            }
+            if (c == "crab")
+            {
+                // bubbles popped in one match don't stop Crab's Y in the next
+                Until(() => a.GetCurrentAbility() == null && m.Yt <= 0, 2);
+                Input.Press("Y_1");
+                Run(0.3f);
+                Input.Release("Y_1");
+                Run(6.5f);
+                a = StartMatch(c, "lettuce")[0];
+                Input.Press("Y_1");
+                Run(0.3f);
+                Assert.Contains(Engine.AllObjects(), g => g.name.StartsWith("CrabBubble") && g.activeInHierarchy);
+                Input.Release("Y_1");
             }
         }
     }

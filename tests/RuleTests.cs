@@ -48,7 +48,7 @@ public class RuleTests : GameTest
             h.power = 1;
             h.destroyOnHit = once;
             Run(0.6f);
-            Assert.True(h == null);
+            Assert.False(h.enabled);
         }
         Assert.Equal(0, f[0].damage);
         Assert.Equal(30, f[1].damage + f[2].damage);

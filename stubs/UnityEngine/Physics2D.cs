@@ -167,7 +167,7 @@ namespace UnityEngine
             Vector2 v = b.velocity;
             if (pen > 0) b.position += n * pen;
             float into = Vector2.Dot(v, n);
-            if (into < 0) b.velocity = v - n * into;
+            if (into < 0) b.velocity = Vector2.MoveTowards(v - n * into, Vector2.zero, -0.4f * into);  // default friction 0.4
             Vector2 point = vert
                 ? new Vector2((Math.Max(amin.x, smin.x) + Math.Min(amax.x, smax.x)) / 2, n.y > 0 ? smax.y : smin.y)
                 : new Vector2(n.x > 0 ? smax.x : smin.x, (Math.Max(amin.y, smin.y) + Math.Min(amax.y, smax.y)) / 2);

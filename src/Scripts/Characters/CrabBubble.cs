@@ -76,6 +76,11 @@ public class CrabBubble : MonoBehaviour
         
     }
 
+    void OnDestroy()
+    {
+        available.Remove(this);
+    }
+
     IEnumerator Pop()
     {
         sr.sprite = pops[i];

@@ -154,6 +154,7 @@ public class Poopy : MoveSet {
 		h.stayTime = t;
 		h.transform.parent = transform;
 		h.transform.localPosition = new Vector3(0, 0, 0);
+		destroyOnReset.Add(h.gameObject);
 
 		h.destroyOnHit = true;
 		h.destroyObject = true;

@@ -75,7 +75,7 @@ public class Hit : MonoBehaviour
         }
         else
         {
-            Destroy(this);
+            enabled = false;
         }
     }
 
