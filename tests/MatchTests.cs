@@ -103,6 +103,18 @@ public class MatchTests : GameTest
         Assert.True(rig.velocity.y > 0);
         Run(0.2f);
         Assert.True(p.transform.position.y > -1);
+
+        // Touching fighters are shoved apart, at most 10 a second, and only while they touch.
+        var q = f[1];
+        var shove = q.shove;
+        q.transform.position = p.transform.position - new Vector3(0.01f, 0, 0);
+        Engine.Frames(2);
+        Assert.InRange(q.shove.x - shove.x, -0.34f, 0);
+        q.transform.position = p.transform.position - new Vector3(8, 0, 0);
+        Engine.Frame();
+        shove = q.shove;
+        Run(0.2f);
+        Assert.Equal(shove, q.shove);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -146,6 +147,15 @@ public class MenuTests : GameTest
         Assert.Equal("ACEEE0", tag.tm.text);
         Assert.True(((Vector2)(tag.transform.position - Player(1).transform.position) - new Vector2(0, 2.25f)).magnitude < 0.25f);
         Assert.Null(Find<FighterTag>(t => t.parent == Player(2)));
+
+        var stderr = Console.Error;
+        var errors = new StringWriter();
+        Console.SetError(errors);
+        UnityEngine.Object.Destroy(Player(1).gameObject);
+        Engine.Frames(2);
+        Console.SetError(stderr);
+        Assert.False(tag.gameObject.activeSelf);
+        Assert.DoesNotContain("Exception", errors.ToString());
     }
 
     [Fact]

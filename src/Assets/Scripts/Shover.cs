@@ -14,6 +14,7 @@ public class Shover : MonoBehaviour {
 			if (d != 0) {
 				float k = 2 / d;
 				if (k > 10) k = 10;
+				if (k < -10) k = -10;
 				currentlyShoving.shove += new Vector2((k) * Time.deltaTime, 0);
 			}
 		}
@@ -24,5 +25,9 @@ public class Shover : MonoBehaviour {
 		if (f != null && f != parent) {
 			currentlyShoving = f;
 		}
+	}
+
+	void OnTriggerExit2D(Collider2D col) {
+		if (col.transform.root.GetComponent<Fighter>() == currentlyShoving) currentlyShoving = null;
 	}
 }

@@ -135,7 +135,7 @@ public class Sun : MoveSet {
 		h.power += powerPlus * f;
 		h.transform.localScale *= (1 + f);
 
-		Xt = X_cooldown;
+		Yt = Y_cooldown;
 
 		h.transform.localScale = new Vector3(0, 1000, 1);
 		h.transform.parent = transform;

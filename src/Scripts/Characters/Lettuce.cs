@@ -182,7 +182,6 @@ public class Crab : MoveSet
         {
             rig.velocity *= 0;
             t -= Time.deltaTime;
-            yield return 1;
 
             if (t <= 0)
             {

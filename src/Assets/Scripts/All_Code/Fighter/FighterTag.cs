@@ -11,6 +11,7 @@ public class FighterTag : MonoBehaviour
         if(parent == null)
         {
             gameObject.SetActive(false);
+            return;
         }
 
         Vector3 yoo = parent.transform.position + new Vector3(0, 2.25f, 0);

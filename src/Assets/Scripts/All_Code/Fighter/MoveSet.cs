@@ -100,6 +100,7 @@ public abstract class MoveSet : MonoBehaviour
             case "X": CancelX(); break;
             case "Y": CancelY(); break;
             case "B": CancelB(); break;
+            case "RB": CancelRB(); break;
         }
     }
 
@@ -138,6 +139,7 @@ public abstract class MoveSet : MonoBehaviour
     protected virtual void CancelX() { }
     protected virtual void CancelY() { }
     protected virtual void CancelB() { }
+    protected virtual void CancelRB() { }
     protected virtual IEnumerator X(Vector2 stick) { yield break; }
     protected virtual IEnumerator Y(Vector2 stick) { yield break; }
     protected virtual IEnumerator B(Vector2 stick) { yield break; }
