@@ -140,16 +140,16 @@ public class Omen : MoveSet
 		{
 			FFF.ScreenFreeze(0.02f + dam * 0.05f);
 			Tools.PlaySound("laser0", 0.4f);
-			Hit bab = Tools.Create("Attacks/OmenPulse").GetComponent<Hit>();
-			bab.transform.forward = -Vector3.forward;
-			bab.transform.localScale *= (1 + dam);
-			bab.transform.position = transform.position;
+			Hit pulse = Tools.Create("Attacks/OmenPulse").GetComponent<Hit>();
+			pulse.transform.forward = -Vector3.forward;
+			pulse.transform.localScale *= (1 + dam);
+			pulse.transform.position = transform.position;
 			o.Slowdown(100000);
-			bab.parent = fighter;
-			bab.hurtParent = false;
-			bab.radialPortion = 1;
-			bab.power *= dam * 0.4f;
-			bab.damage += dam * 5;
+			pulse.parent = fighter;
+			pulse.hurtParent = false;
+			pulse.radialPortion = 1;
+			pulse.power *= dam * 0.4f;
+			pulse.damage += dam * 5;
 		}
 		fighter.MakeHelpless();
 	}

@@ -36,7 +36,7 @@ public class PlayerSelectBox : MonoBehaviour
 		desiredImagePos = charImage.transform.localPosition;
 		charImage.transform.localPosition = new Vector3(Screen.width, 0);
 	}
-	Vector2 nou_desired;
+	Vector2 highlightedImagePos;
 	void LateUpdate()
 	{
 		if (!Connected())
@@ -68,8 +68,8 @@ public class PlayerSelectBox : MonoBehaviour
 				{
 					p.highlighting = true;
 					charString = p.charName;
-					nou_desired = p.charSprite.transform.localPosition;
-					desiredImagePos = nou_desired;
+					highlightedImagePos = p.charSprite.transform.localPosition;
+					desiredImagePos = highlightedImagePos;
 					selBox = p;
 					break;
 				}
@@ -98,7 +98,7 @@ public class PlayerSelectBox : MonoBehaviour
 							selBox.selectTimer = 0.7f;
 						}
 						selected = true;
-						desiredImagePos = nou_desired;
+						desiredImagePos = highlightedImagePos;
 						Tools.PlaySound("Voice/" + charString, 1);
 					}
 				}

@@ -116,7 +116,7 @@ public class Sun : MoveSet {
 		}
 
 		float f = timer / totalTime;
-		float ff = f;
+		float chargeFraction = f;
 		f *= max;
 
 		Vector2 direction = new Vector2(-1, 0);
@@ -139,10 +139,10 @@ public class Sun : MoveSet {
 
 		h.transform.localScale = new Vector3(0, 1000, 1);
 		h.transform.parent = transform;
-		float tt = ff * 0.7f;
-		h.stayTime = tt;
+		float stayTime = chargeFraction * 0.7f;
+		h.stayTime = stayTime;
 		float t = 0;
-		while (t < (tt * (3.0f/4.0f))) {
+		while (t < (stayTime * (3.0f/4.0f))) {
 			rig.gravityScale = 0.7f;
 			t += Time.deltaTime;
 			h.transform.localScale = Vector3.Lerp(h.transform.localScale, new Vector3(0.3f + f * 0.7f, 1000, 1), Time.deltaTime * 12);
@@ -150,7 +150,7 @@ public class Sun : MoveSet {
 			yield return 1;
 		}
 		t = 0;
-		while (t < (tt * (1.0f/4.0f))) {
+		while (t < (stayTime * (1.0f/4.0f))) {
 			rig.gravityScale = 0.7f;
 			t += Time.deltaTime;
 			h.transform.localScale = Vector3.Lerp(h.transform.localScale, new Vector3(0, 1000, 1), Time.deltaTime * 32);

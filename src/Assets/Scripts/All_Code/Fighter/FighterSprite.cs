@@ -54,8 +54,8 @@ public class FighterSprite : MonoBehaviour
         var currentColor = Color.white;
         if (fighter.Helpless())
         {
-            float ohio = Mathf.Sin(Time.realtimeSinceStartup * 40) + 1;
-            currentColor = new Color(ohio, ohio, ohio, 1);
+            float flash = Mathf.Sin(Time.realtimeSinceStartup * 40) + 1;
+            currentColor = new Color(flash, flash, flash, 1);
         }
         sr.color = currentColor;
     }

@@ -14,9 +14,9 @@ public class FighterTag : MonoBehaviour
             return;
         }
 
-        Vector3 yoo = parent.transform.position + new Vector3(0, 2.25f, 0);
-        yoo = Vector3.MoveTowards(yoo, Camera.main.transform.position, 1f);
+        Vector3 tagPos = parent.transform.position + new Vector3(0, 2.25f, 0);
+        tagPos = Vector3.MoveTowards(tagPos, Camera.main.transform.position, 1f);
         tm.text = FFF.tags[parent.player];
-        transform.position = yoo;
+        transform.position = tagPos;
     }
 }
